@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Xamarin.Forms.Internals;
+
+namespace Jalvilia.Urenadministratie.Services.Response
+{
+	/// <summary>
+	/// Wrapper class for a JSON settings request. This class is needed due to the way the JSON reply is being serialized
+	/// </summary>
+	[Preserve(AllMembers = true)]
+	public class JsonSettingsResultWrapper : JsonResultWrapper
+	{
+		[JsonProperty("data")]
+		public JsonSettingsDataWrapper Data { get; set; }
+	}
+}
