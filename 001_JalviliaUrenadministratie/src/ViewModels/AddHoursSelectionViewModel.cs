@@ -1,7 +1,5 @@
 using Jalvilia.Urenadministratie.Manager;
-using Jalvilia.Urenadministratie.Proxy.DataProxyModels;
 using Jalvilia.Urenadministratie.ViewModels.DataView;
-using Jalvilia.Urenadministratie.ViewModels.Helper;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

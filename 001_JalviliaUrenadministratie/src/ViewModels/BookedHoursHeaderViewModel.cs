@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Jalvilia.Urenadministratie.Helpers;
 using Jalvilia.Urenadministratie.Manager;
 using Jalvilia.Urenadministratie.ViewModels.Data;
 using Jalvilia.Urenadministratie.ViewModels.DataView;

@@ -2,7 +2,7 @@
 
 namespace Jalvilia.Urenadministratie.ZaldaVia
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120"), global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     public partial class Resource {
         
         public partial class Styleable {

@@ -12,6 +12,8 @@ using Xamarin.Forms.Platform.Android;
 
 using ListView = Xamarin.Forms.ListView;
 
+[assembly: ExportRenderer(typeof(ListView), typeof(Jalvilia.Urenadministratie.Droid.View.Controls.FixedListViewRenderer))]
+
 namespace Jalvilia.Urenadministratie.Droid.View.Controls
 {
     public class FixedListViewRenderer : ListViewRenderer

@@ -13,6 +13,8 @@ using Xamarin.Forms.Platform.Android;
 
 using DatePicker = Xamarin.Forms.DatePicker;
 
+[assembly: ExportRenderer(typeof(DatePicker), typeof(Jalvilia.Urenadministratie.Droid.View.Controls.OwnDatePickerRenderer))]
+
 namespace Jalvilia.Urenadministratie.Droid.View.Controls
 {
     public class OwnDatePickerRenderer : DatePickerRenderer, DatePickerDialog.IOnDateSetListener

@@ -12,6 +12,8 @@ using Xamarin.Forms.Platform.Android;
 
 using TimePicker = Xamarin.Forms.TimePicker;
 
+[assembly: ExportRenderer(typeof(TimePicker), typeof(Jalvilia.Urenadministratie.Droid.View.Controls.TimePicker24HoursRenderer))]
+
 namespace Jalvilia.Urenadministratie.Droid.View.Controls
 {
     public class TimePicker24HoursRenderer : ViewRenderer<TimePicker, EditText>, TimePickerDialog.IOnTimeSetListener
