@@ -104,6 +104,9 @@ namespace Android.App
 
         public static void Resume() => Run(() => Application.Current.SendResume());
 
+        /// <summary>The person presses Android's back button.</summary>
+        public static void PressBack() => Run(() => Application.Current.MainPage.SendBackButtonPressed());
+
         /// <summary>Clears the app's data, as Android's settings do.</summary>
         public static void ClearData()
         {

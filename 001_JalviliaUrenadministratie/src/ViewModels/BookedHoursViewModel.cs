@@ -51,7 +51,7 @@ namespace Jalvilia.Urenadministratie.ViewModels
             BookedHoursCommand = new Command(async nothing =>
             {
                 BusyCallingService = true;
-                CheckEditDeleteHoursAvailable(manager);
+                await CheckEditDeleteHoursAvailable(manager);
                 BaseResult result = await Search4BookedHours(manager);
                 BusyCallingService = false;                
                 if (NotifyView4Search != null)
@@ -208,7 +208,7 @@ namespace Jalvilia.Urenadministratie.ViewModels
             BusyCallingService = false;
         }
 
-        private async void CheckEditDeleteHoursAvailable(HoursRegistrationManager manager)
+        private async Task CheckEditDeleteHoursAvailable(HoursRegistrationManager manager)
         {
             isEditHoursAvailable = await manager.IsEditHoursAvailable();
             isDeleteHoursAvailable = await manager.IsDeleteHoursAvailable();
