@@ -25,9 +25,6 @@ namespace Jalvilia.Urenadministratie.Tests
             ((BookedHoursViewModel)page.BindingContext).BookedHoursPerDay.Cast<BookedHoursHeaderViewModelGroup>()
                 .SingleOrDefault(g => g.Date == DayHeading(daysAgo)));
 
-        static BookedHoursViewModelItem Booking(Page page, string description) => Phone.Run(() =>
-            ((BookedHoursViewModel)page.BindingContext).BookedHoursPerDay.SelectMany(g => g).SingleOrDefault(i => i.Description == description));
-
         static Button RowButton(Page page, BookedHoursViewModelItem item, string text)
         {
             View row = Row(Find<ListView>(page), item);
@@ -68,6 +65,76 @@ namespace Jalvilia.Urenadministratie.Tests
             Assert.Equal("Urenregistratie is verwijderd.", Answer("Verwijderen", "OK").Message);
             Phone.WaitUntil(() => Booking(page, "Rit naar klant") == null);
             Assert.NotNull(Booking(page, "Storing"));
+        }
+    
+        [Fact]
+        public void OwnPeriodSearchesBetweenTheChosenDatesAndGoesBackToTheLastSevenDays()
+        {
+            Page page = LogIn("anna", "welkom01");
+            Button searchType = Named<Button>(page, "SearchTypeButton");
+            Grid userSearch = Named<Grid>(page, "UserSearchGrid");
+            Tap(searchType);
+            Assert.Equal("Laatste 7 dagen ophalen", Phone.Run(() => searchType.Text));
+
+            DatePicker[] dates = Phone.Run(() => userSearch.Children.OfType<DatePicker>().ToArray());
+            Phone.Run(() => { dates[0].Date = DateTime.Today.AddDays(-3); dates[1].Date = DateTime.Today.AddDays(-1); });
+            Tap(Phone.Run(() => userSearch.Children.OfType<Button>().Single()));
+            WaitForBookedHours();
+
+            Assert.Equal($"Van {DateTime.Today.AddDays(-3):dd-MM-yyyy} t/m {DateTime.Today.AddDays(-1):dd-MM-yyyy}",
+                Phone.Run(() => Named<Label>(page, "SearchBookedHoursLabel").Text));
+            Assert.Null(Day(page, 0));
+            Assert.NotNull(Day(page, 1));
+
+            Tap(searchType);
+            WaitForBookedHours();
+            Assert.Equal("Laatste 7 dagen", Phone.Run(() => Named<Label>(page, "SearchBookedHoursLabel").Text));
+            Assert.False(Phone.Run(() => userSearch.IsVisible));
+            Assert.NotNull(Day(page, 0));
+        }
+
+        [Fact]
+        public void EditOpensTheFilledInPageAndSavesTheChange()
+        {
+            Page page = LogIn("anna", "welkom01");
+            Tap(RowButton(page, Booking(page, "Schetsen startpagina"), "Wijzigen"));
+
+            var edit = WaitFor<AddHoursPage>();
+            Phone.WaitUntil(() => edit.Title == "Uren wijzigen");
+            var hours = (AddHoursSelectionViewModel)Phone.Run(() => edit.BindingContext);
+            Assert.Equal((new TimeSpan(8, 30, 0), new TimeSpan(12, 0, 0)), Phone.Run(() => (hours.EnteredStartTime, hours.EnteredStopTime)));
+            Assert.Equal("Ontwerp startpagina", Phone.Run(() => Named<Label>(edit, "TaskProjectDetailsLabel").Text));
+            Assert.Equal("Ontwikkeling", Phone.Run(() => Named<Label>(edit, "WorkCodeLabel").Text));
+            Button save = Named<Button>(edit, "AddHoursButton");
+            Assert.Equal("Wijzigen", Phone.Run(() => save.Text));
+
+            Type(Find<Entry>(edit, e => e.Placeholder == "Omschrijving"), "Schetsen en overleg");
+            Tap(save);
+
+            Assert.Equal("Urenregistratie is gewijzigd.", Answer("Succes", "OK").Message);
+            page = WaitForBookedHours();
+            Phone.WaitUntil(() => Booking(page, "Schetsen en overleg") != null);
+            Assert.Equal("Duur: 03:30 (Tijd: 08:30 uur - 12:00 uur)", Booking(page, "Schetsen en overleg").TimeDuration);
+        }
+
+        [Fact]
+        public void ToolbarSwitchesPagesAndTheListRendererBindsItsListOnce()
+        {
+            Page page = LogIn("anna", "welkom01");
+            ListView list = Find<ListView>(page);
+            var renderer = Phone.Run(() => Phone.RendererOf(list));
+            Assert.IsType<Droid.View.Controls.FixedListViewRenderer>(renderer);
+            var nativeList = Phone.Run(() => ((Droid.View.Controls.FixedListViewRenderer)renderer).Control);
+            Assert.NotNull(nativeList);
+
+            TapToolbar("Toevoegen");
+            Page add = WaitFor<AddHoursPage>();
+            Assert.Equal(new[] { "Urenboekingen", "Uitloggen" }, Phone.Run(() => add.ToolbarItems.Select(t => t.Text)));
+            TapToolbar("Urenboekingen");
+
+            Assert.Same(page, WaitForBookedHours());
+            Assert.Same(renderer, Phone.Run(() => Phone.RendererOf(list)));
+            Assert.Same(nativeList, Phone.Run(() => ((Droid.View.Controls.FixedListViewRenderer)renderer).Control));
         }
     }
 }

@@ -142,18 +142,27 @@ namespace Jalvilia.Urenadministratie.Tests
             return page;
         }
 
-        /// <summary>Waits until the object raises the event, after the action that starts it.</summary>
-        protected static EventArgs Raised(object source, string eventName, Action action)
+        /// <summary>Does what the person does, then waits until what it returns raises the event.</summary>
+        protected static EventArgs Raised(string eventName, Func<object> act)
         {
             var raised = new ManualResetEventSlim();
             EventArgs args = null;
-            var info = source.GetType().GetEvent(eventName);
-            EventHandler handler = null;
-            handler = (sender, e) => { args = e; info.RemoveEventHandler(source, handler); raised.Set(); };
-            Phone.Run(() => info.AddEventHandler(source, handler));
-            action();
+            Phone.Run(() =>
+            {
+                object source = act();
+                var info = source.GetType().GetEvent(eventName);
+                EventHandler handler = null;
+                handler = (sender, e) => { args = e; info.RemoveEventHandler(source, handler); raised.Set(); };
+                info.AddEventHandler(source, handler);
+            });
             Phone.WaitUntil(() => raised.IsSet);
             return args;
         }
+
+        protected static ViewModels.Data.BookedHoursViewModelItem Booking(Page page, Func<ViewModels.Data.BookedHoursViewModelItem, bool> which) =>
+            Phone.Run(() => ((ViewModels.BookedHoursViewModel)page.BindingContext).BookedHoursPerDay.SelectMany(g => g).SingleOrDefault(which));
+
+        protected static ViewModels.Data.BookedHoursViewModelItem Booking(Page page, string description) =>
+            Booking(page, i => i.Description == description);
     }
 }
