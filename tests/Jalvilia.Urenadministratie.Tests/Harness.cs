@@ -21,11 +21,7 @@ namespace Jalvilia.Urenadministratie.Tests
 
         public WebService()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            Url = $"https://localhost:{port}/";
+            Url = $"https://localhost:{FreePort()}/";
             process = Process.Start(new ProcessStartInfo("dotnet", $"WebService.dll --urls {Url}")
             {
                 WorkingDirectory = AppContext.BaseDirectory,
@@ -40,6 +36,15 @@ namespace Jalvilia.Urenadministratie.Tests
         }
 
         public string Url { get; }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
 
         public void Dispose()
         {
