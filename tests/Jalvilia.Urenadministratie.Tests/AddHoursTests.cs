@@ -20,36 +20,11 @@ namespace Jalvilia.Urenadministratie.Tests
 
         public AddHoursTests(WebService service) : base(service) { }
 
-        Page OpenAddHours(string username, string password)
-        {
-            LogIn(username, password);
-            return OpenAddHours();
-        }
-
-        /// <summary>Taps the toolbar's add item and waits until the page is set up.</summary>
-        static Page OpenAddHours()
-        {
-            Raised(nameof(AddHoursViewModel.NotifyInitializeView), () =>
-            {
-                TapToolbar("Toevoegen");
-                return Phone.ShownPage.BindingContext;
-            });
-            return Shown;
-        }
-
         static AddHoursSelectionViewModel Hours(Page add) => Phone.Run(() => (AddHoursSelectionViewModel)add.BindingContext);
 
         static string Text(Page page, string name) => Phone.Run(() => Named<Label>(page, name).Text);
 
         static bool Visible(Page page, string name) => Phone.Run(() => Named<VisualElement>(page, name).IsVisible);
-
-        static TPage ChooseType<TPage>(Page add, string type) where TPage : Page
-        {
-            Pick<SelectionTypeViewModelItem>(Find<ListView>(add), t => t.SelectionType == type);
-            TPage page = WaitFor<TPage>();
-            Phone.WaitUntil(() => !(bool)page.BindingContext.GetType().GetProperty("BusyCallingService").GetValue(page.BindingContext));
-            return page;
-        }
 
         static string[] Groups(Page selection) => Phone.Run(() =>
             ((System.Collections.IEnumerable)Find<ListView>(selection).ItemsSource).Cast<object>()

@@ -55,18 +55,19 @@ namespace Jalvilia.Urenadministratie.Tests
         public void DeleteAsksFirstThenRemovesTheBookingAndReloads()
         {
             Page page = LogIn("bram", "welkom02");
-            BookedHoursViewModelItem ride = Booking(page, "Rit naar klant");
+            Func<BookedHoursViewModelItem, bool> course = i => i.TimeDuration == "Duur: 06:30 ";
+            BookedHoursViewModelItem booking = Booking(page, course);
 
-            Tap(RowButton(page, ride, "Verwijderen"));
+            Tap(RowButton(page, booking, "Verwijderen"));
             Assert.Equal("Weet u zeker dat u deze urenboeking wilt verwijderen?", Answer("Verwijderen", "Nee").Message);
-            Tap(RowButton(page, ride, "Verwijderen"));
+            Tap(RowButton(page, booking, "Verwijderen"));
             Answer("Verwijderen", "Ja");
 
             Assert.Equal("Urenregistratie is verwijderd.", Answer("Verwijderen", "OK").Message);
-            Phone.WaitUntil(() => Booking(page, "Rit naar klant") == null);
+            Phone.WaitUntil(() => Booking(page, course) == null);
             Assert.NotNull(Booking(page, "Storing"));
         }
-    
+
         [Fact]
         public void OwnPeriodSearchesBetweenTheChosenDatesAndGoesBackToTheLastSevenDays()
         {

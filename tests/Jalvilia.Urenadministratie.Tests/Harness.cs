@@ -147,6 +147,32 @@ namespace Jalvilia.Urenadministratie.Tests
             return page;
         }
 
+        protected Page OpenAddHours(string username, string password)
+        {
+            LogIn(username, password);
+            return OpenAddHours();
+        }
+
+        /// <summary>Taps the toolbar's add item and waits until the page is set up.</summary>
+        protected static Page OpenAddHours()
+        {
+            Raised(nameof(ViewModels.AddHoursViewModel.NotifyInitializeView), () =>
+            {
+                TapToolbar("Toevoegen");
+                return Phone.ShownPage.BindingContext;
+            });
+            return Shown;
+        }
+
+        /// <summary>Picks a selection type on the add page and waits until its page has loaded.</summary>
+        protected static TPage ChooseType<TPage>(Page add, string type) where TPage : Page
+        {
+            Pick<ViewModels.DataView.SelectionTypeViewModelItem>(Find<ListView>(add), t => t.SelectionType == type);
+            TPage page = WaitFor<TPage>();
+            Phone.WaitUntil(() => !(bool)page.BindingContext.GetType().GetProperty("BusyCallingService").GetValue(page.BindingContext));
+            return page;
+        }
+
         /// <summary>Does what the person does, then waits until what it returns raises the event.</summary>
         protected static EventArgs Raised(string eventName, Func<object> act)
         {

@@ -82,20 +82,12 @@ namespace Jalvilia.Urenadministratie.Tests
         [Fact]
         public void SelectionTypesShowTheirLabelsAndHighlightTheChosenOne()
         {
-            LogIn("anna", "welkom01");
-            Raised(nameof(AddHoursViewModel.NotifyInitializeView), () =>
-            {
-                TapToolbar("Toevoegen");
-                return Phone.ShownPage.BindingContext;
-            });
-            Page add = Shown;
+            Page add = OpenAddHours("anna", "welkom01");
             ListView types = Find<ListView>(add);
             Assert.Equal(new[] { "► Taak", "Projecttype", "► Eigen projecten", "► Alle klantprojecten", "► Intern", "► Beheer", "► Direct op klant" },
                 Items<SelectionTypeViewModelItem>(types).Select(t => t.SelectionTypeLabel));
 
-            Pick<SelectionTypeViewModelItem>(types, t => t.SelectionType == "Beheer");
-            Page projects = WaitFor<ProjectSelectionPage>();
-            Phone.WaitUntil(() => !((ProjectsViewModel)projects.BindingContext).BusyCallingService);
+            Page projects = ChooseType<ProjectSelectionPage>(add, "Beheer");
             Pick<ProjectsViewModelItem>(Find<ListView>(projects), p => p.ProjectName == "Beheer servers");
             Phone.WaitUntil(() => Phone.ShownPage == add);
 
