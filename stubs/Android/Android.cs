@@ -58,9 +58,7 @@ namespace Android.Views
 {
     public class View
     {
-        public View(Context context) { Context = context; }
-
-        public Context Context { get; }
+        public View(Context context) { }
 
         public event EventHandler Click;
 
@@ -153,9 +151,8 @@ namespace Android.App
 
     public class Dialog : IDialogInterface
     {
-        public Dialog(Context context) { Context = context; }
+        public Dialog(Context context) { }
 
-        public Context Context { get; }
         public string Title { get; private set; }
         public bool IsShowing { get; private set; }
 

@@ -100,11 +100,8 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsApplicationActivity : Activity
     {
-        public Application Application { get; private set; }
-
         protected void LoadApplication(Application application)
         {
-            Application = application;
             Application.SetCurrentApplication(application);
             application.PropertyChanged += (sender, e) =>
             {
