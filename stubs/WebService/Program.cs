@@ -157,7 +157,7 @@ class HoursRegistrationService
 
     JsonObject Registration(Booking b)
     {
-        TimeSpan duration = b.Start.HasValue ? b.Stop.Value - b.Start.Value : new TimeSpan(b.Hours, b.Minutes, 0);
+        TimeSpan duration = b.Duration;
         Project project = data.Projects.FirstOrDefault(p => p.Id == b.ProjectId);
         return new JsonObject
         {
@@ -215,8 +215,7 @@ class HoursRegistrationService
             ["Bedrijfsnaam"] = data.Companies.FirstOrDefault(c => c.Id == project.Company)?.Name ?? "",
             ["ProjectType"] = project.Type,
             ["TotUrenGepland"] = t.Planned,
-            ["TotUrenGeboekt"] = bookings.Where(b => b.TaskId == t.Id)
-                .Sum(b => b.Start.HasValue ? (b.Stop.Value - b.Start.Value).TotalHours : b.Hours + b.Minutes / 60.0)
+            ["TotUrenGeboekt"] = bookings.Where(b => b.TaskId == t.Id).Sum(b => b.Duration.TotalHours)
         };
     }
 
@@ -262,6 +261,8 @@ class Booking
     public TimeSpan? Start, Stop;
     public int Hours, Minutes;
     public int? Kilometers;
+
+    public TimeSpan Duration => Start.HasValue ? Stop.Value - Start.Value : new TimeSpan(Hours, Minutes, 0);
 }
 
 class SeedData

@@ -34,8 +34,12 @@ namespace Jalvilia.Urenadministratie.Tests
         {
             Page selection = ChooseType<ProjectSelectionPage>(add, type);
             Pick<ProjectsViewModelItem>(Find<ListView>(selection), p => p.ProjectName == project);
-            Phone.WaitUntil(() => Phone.ShownPage == add && Named<Label>(add, "TaskProjectCaptionLabel").Text == project);
+            WaitForChoice(add, "TaskProjectCaptionLabel", project);
         }
+
+        /// <summary>Waits until the add page is back with the choice in the label.</summary>
+        static void WaitForChoice(Page add, string label, string text) =>
+            Phone.WaitUntil(() => Phone.ShownPage == add && Named<Label>(add, label).Text == text);
 
         static Page AddAndReturnToTheList(Page add, string message)
         {
@@ -118,7 +122,7 @@ namespace Jalvilia.Urenadministratie.Tests
 
             Page tasks = ChooseType<TaskSelectionPage>(add, "Taak");
             Pick<TasksViewModelItem>(Find<ListView>(tasks), t => t.Description == "Cursus C#");
-            Phone.WaitUntil(() => Phone.ShownPage == add && Named<Label>(add, "TaskProjectDetailsLabel").Text == "Cursus C#");
+            WaitForChoice(add, "TaskProjectDetailsLabel", "Cursus C#");
             Page list = AddAndReturnToTheList(add, "Urenregistratie is toegevoegd.");
 
             Assert.NotNull(Today(list, i => i.ProjectTitle == "Interne scholing" && i.TimeDuration == "Duur: 02:15 "));
@@ -136,7 +140,7 @@ namespace Jalvilia.Urenadministratie.Tests
             Assert.Equal($"(tot: {40:0.00} - {3.5:0.00})", design.PlannedBookedTimes);
 
             Pick<TasksViewModelItem>(Find<ListView>(tasks), t => t == design);
-            Phone.WaitUntil(() => Phone.ShownPage == add && Named<Label>(add, "TaskProjectCaptionLabel").Text == "Noorderlicht Bouw BV");
+            WaitForChoice(add, "TaskProjectCaptionLabel", "Noorderlicht Bouw BV");
             Assert.Equal("Ontwerp startpagina", Text(add, "TaskProjectDetailsLabel"));
             Assert.Equal("Ontwikkeling", Text(add, "WorkCodeLabel"));
         }
@@ -179,7 +183,7 @@ namespace Jalvilia.Urenadministratie.Tests
             Assert.Equal(new[] { "Noorderlicht Bouw BV", "Van Dijk Transport" }, Items<ProjectsViewModelItem>(Find<ListView>(companies)).Select(p => p.ProjectName));
 
             Pick<ProjectsViewModelItem>(Find<ListView>(companies), p => p.ProjectName == "Van Dijk Transport");
-            Phone.WaitUntil(() => Phone.ShownPage == add && Named<Label>(add, "TaskProjectCaptionLabel").Text == "Van Dijk Transport");
+            WaitForChoice(add, "TaskProjectCaptionLabel", "Van Dijk Transport");
             Assert.Equal("Reizen", Text(add, "WorkCodeLabel"));
             Type(Named<Entry>(add, "DistanceEntry"), "25");
             Page list = AddAndReturnToTheList(add, "Urenregistratie is toegevoegd.");
