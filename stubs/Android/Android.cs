@@ -154,17 +154,12 @@ namespace Android.App
         public Dialog(Context context) { }
 
         public string Title { get; private set; }
-        public bool IsShowing { get; private set; }
 
         public void SetTitle(string title) { Title = title; }
 
-        public void Show()
-        {
-            IsShowing = true;
-            Phone.ShowDialog(this);
-        }
+        public void Show() => Phone.ShowDialog(this);
 
-        public void Dismiss() { IsShowing = false; }
+        public void Dismiss() { }
     }
 
     public class AlertDialog : Dialog
@@ -209,10 +204,8 @@ namespace Android.App
 
         public void UpdateDate(DateTime date) { DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day); }
 
-        public virtual void OnDateChanged(DatePicker view, int year, int month, int day)
-        {
-            DatePicker.Init(year, month, day, this);
-        }
+        // The widget already holds the date; derived dialogs react to it here.
+        public virtual void OnDateChanged(DatePicker view, int year, int month, int day) { }
 
         public void OnClick(IDialogInterface dialog, int which)
         {
