@@ -119,6 +119,30 @@ namespace Jalvilia.Urenadministratie.Tests
         }
 
         [Fact]
+        public void ServiceGoneMidSessionGivesAlertsOnEditAndChoosingAndTheAddPageStillOpens()
+        {
+            using var gone = new WebService();
+            Page page = LogIn("anna", "welkom01", gone.Url);
+            BookedHoursViewModelItem booking = Booking(page, "Schetsen startpagina");
+            gone.Dispose();
+
+            Tap(RowButton(page, booking, "Wijzigen"));
+            Answer("Uren toevoegen niet gestart", "OK");
+            ChooseType<TaskSelectionPage>(WaitFor<AddHoursPage>(), "Taak");
+            Answer("Taken ophalen mislukt", "OK");
+            Phone.PressBack();
+            ChooseType<ProjectSelectionPage>(WaitFor<AddHoursPage>(), "Eigen");
+            Answer("Projecten ophalen mislukt", "OK");
+            Phone.PressBack();
+            WaitFor<AddHoursPage>();
+            TapToolbar("Urenboekingen");
+            Answer("Uren ophalen mislukt", "OK");
+
+            Page add = OpenAddHours();
+            Assert.Equal("Uren toevoegen", Phone.Run(() => add.Title));
+        }
+
+        [Fact]
         public void ToolbarSwitchesPagesAndTheListRendererBindsItsListOnce()
         {
             Page page = LogIn("anna", "welkom01");

@@ -49,7 +49,7 @@ namespace Jalvilia.Urenadministratie.Tests
         public void Dispose()
         {
             process.Kill();
-            process.Dispose();
+            process.WaitForExit();
         }
     }
 

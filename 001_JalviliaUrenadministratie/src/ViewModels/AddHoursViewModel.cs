@@ -154,7 +154,10 @@ namespace Jalvilia.Urenadministratie.ViewModels
         bool canAddHours = ((!IsDescriptionCompulsory || !string.IsNullOrEmpty(EnteredDescription)) &&  // Description needed?
                             (SelectedTaskItem != null || SelectedProjectItem != null) && // Task / Project selected
                             SelectedWorkCodeItem != null);                               // Selected WorkCode
-        NotifyCanAddHours(this, new DisplayMessageEventArgs() { Success = canAddHours });
+        if (NotifyCanAddHours != null)
+        {
+          NotifyCanAddHours(this, new DisplayMessageEventArgs() { Success = canAddHours });
+        }
         return canAddHours;
       });
     }
@@ -527,7 +530,8 @@ namespace Jalvilia.Urenadministratie.ViewModels
     {
       BaseResult result = null;
       Dictionary<int, BaseResult> bookHoursResults = await manager.InitEditHours(bookedHoursID);
-      if (bookHoursResults[(int)ResultID.ID_AppSettings].Failed)
+      // A failed settings call comes back as fresh settings without the booking details.
+      if (bookHoursResults[(int)ResultID.ID_AppSettings].Failed || !bookHoursResults.ContainsKey((int)ResultID.ID_BookedHoursDetails))
       {
         result = bookHoursResults[(int)ResultID.ID_AppSettings];
         // Resets the form so no data from an earlier booking stays visible after a failed load.
@@ -537,11 +541,10 @@ namespace Jalvilia.Urenadministratie.ViewModels
       {
         // Retrieve AppSettings and BookedHoursDetails
         AppSettings validAppSettingsResult = (bookHoursResults[(int)ResultID.ID_AppSettings] as AppSettings);
-        // Booking details and their BookDate are read without checks once AppSettings succeeded.
         BookedHoursDetails validBookedHoursDetailsResult = (bookHoursResults[(int)ResultID.ID_BookedHoursDetails] as BookedHoursDetails);
 
-        // Initialize view fields
-        EnteredBookDate = validBookedHoursDetailsResult.BookDate.Value.ToLocalTime();
+        // Initialize view fields. A missing book date falls back to today, as a missing start does.
+        EnteredBookDate = validBookedHoursDetailsResult.BookDate.HasValue ? validBookedHoursDetailsResult.BookDate.Value.ToLocalTime() : DateTime.Now;
         // In duration mode start and stop stay at their current values, and in time mode hours and
         // minutes do.
         if (validAppSettingsResult.CanEnterHours)

@@ -70,7 +70,7 @@ namespace Jalvilia.Urenadministratie.ViewModels
             ShowProjectsFinder = false;
             EnteredSearchItem = string.Empty;
 
-            ProjectsPerCompanyOrType.Clear();
+            ProjectsPerCompanyOrType?.Clear();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Jalvilia.Urenadministratie.ViewModels
         {
             SelectedItem = null;
             BusyCallingService = false;
-            TasksPerProjectType.Clear();
+            TasksPerProjectType?.Clear();
         }
 
         /// <summary>
