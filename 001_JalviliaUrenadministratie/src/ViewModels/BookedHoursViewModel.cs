@@ -98,6 +98,7 @@ namespace Jalvilia.Urenadministratie.ViewModels
                             BusyCallingService = true;
 
                             BaseResult result = await manager.DeleteHours(ownEventArgs.BookedHoursID);
+                            BusyCallingService = false;
                             // Execute starts the new search without waiting for it, so the finish
                             // event can reach the view before the list is replaced.
                             if (result != null)
@@ -112,8 +113,6 @@ namespace Jalvilia.Urenadministratie.ViewModels
                             {
                                 ownEventArgs.DeleteMessage = "Geen resultaat ontvangen of urenboeking is verwijderd.";
                             }
-
-                            BusyCallingService = false;
                         }
                         else
                         {

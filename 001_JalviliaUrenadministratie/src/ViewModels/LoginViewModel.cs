@@ -56,11 +56,14 @@ namespace Jalvilia.Urenadministratie.ViewModels
             }, nothing =>
             {
                 // Login needs a URL, username and password that are all non-empty. Every
-                // evaluation also reports the outcome through NotifyCanLogin.
+                // evaluation also reports the outcome to NotifyCanLogin's listeners.
                 bool canLogin = !string.IsNullOrEmpty(WebServiceUrl) && !string.IsNullOrEmpty(Username) && !string.IsNullOrEmpty(Password);
                 
-                EventArgs eventArgs = new DisplayMessageEventArgs { Success = canLogin };
-                NotifyCanLogin(this, eventArgs);
+                if (NotifyCanLogin != null)
+                {
+                    EventArgs eventArgs = new DisplayMessageEventArgs { Success = canLogin };
+                    NotifyCanLogin(this, eventArgs);
+                }
 
                 return canLogin;
             });

@@ -25,6 +25,10 @@ namespace Jalvilia.Urenadministratie.Droid.View.Controls
         protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> ecea)
         {
             base.OnElementChanged(ecea);
+            if (ecea.NewElement == null)
+            {
+                return;
+            }
 
             SetNativeControl(new EditText(Forms.Context));
 
