@@ -106,8 +106,7 @@ class HoursRegistrationService
 
     string Save(User user, Booking booking, Func<string, string> value, bool isNew)
     {
-        if (!DateTime.TryParseExact(value("boekDatum"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date))
-            throw new ServiceException(ErrorInput, "Ongeldige boekdatum.");
+        DateTime date = Date(value("boekDatum"));
         if (date > DateTime.Today && !user.GlobalSettings.UrenboekenVooruit)
             throw new ServiceException(ErrorInput, "Uren vooruit boeken is niet toegestaan.");
         if (user.GlobalSettings.OmschrijvingVerplicht && value("description") == "")
