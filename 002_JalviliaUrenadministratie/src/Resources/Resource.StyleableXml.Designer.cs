@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Jalvilia.Urenadministratie.ZaldaVia
+namespace Jalvilia.Urenadministratie.Droid
 {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     public partial class Resource {

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Jalvilia.Urenadministratie.ZaldaVia
+namespace Jalvilia.Urenadministratie.Droid
 {
 	// Warning: This file was automatically generated.  Any changes you make may be lost.
 	public partial class Resource

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Jalvilia.Urenadministratie.ZaldaVia {
+namespace Jalvilia.Urenadministratie.Droid {
 	
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
 	public partial class Resource {

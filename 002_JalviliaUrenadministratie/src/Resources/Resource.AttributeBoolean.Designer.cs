@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Jalvilia.Urenadministratie.ZaldaVia {
+namespace Jalvilia.Urenadministratie.Droid {
 	/// <summary>
 	///  Wrapper class which exposes resources
 	/// </summary>
