@@ -415,9 +415,9 @@ namespace Jalvilia.Urenadministratie.ViewModels
           BookedHours validBookedHoursResult = (bookHoursResults[(int)ResultID.ID_BookedHours] as BookedHours);
           // Takes the latest stop time over every day in the result. Bookings without a stop time
           // are skipped.
-          foreach (KeyValuePair<DateTime, List<BookedHoursItem>> firstItem in validBookedHoursResult.BookedHoursPerDay)
+          foreach (KeyValuePair<DateTime, List<BookedHoursItem>> day in validBookedHoursResult.BookedHoursPerDay)
           {
-            foreach (BookedHoursItem itemBookedHours in firstItem.Value)
+            foreach (BookedHoursItem itemBookedHours in day.Value)
             {
               if (itemBookedHours.StopTime.HasValue)
               {

@@ -90,19 +90,19 @@ namespace Jalvilia.Urenadministratie.ViewModels
 
                     TasksViewModelGroup tvmGroup = new TasksViewModelGroup();
 
-                    foreach (var project in tasks)
+                    foreach (var task in tasks)
                     {
                         // PlannedBookedTimes shows planned hours, then booked hours: 40 and 12.5
                         // give "(tot: 40.00 - 12.50)" with the current culture's decimal
                         // separator.
                         tvmGroup.Add(new TasksViewModelItem
                         {
-                            TaskGuid = project.TaskGuid.ToString(),
-                            ProjectGuid = project.ProjectGuid.ToString(),
-                            WorkCodes = new ObservableCollection<WorkCodeItem>(project.WorkCodes),
-                            CompanyName = project.CompanyName,
-                            Description = project.Caption,
-                            PlannedBookedTimes = string.Format("(tot: {0:0.00} - {1:0.00})", project.TotalHoursPlanned, project.TotalHoursBooked)
+                            TaskGuid = task.TaskGuid.ToString(),
+                            ProjectGuid = task.ProjectGuid.ToString(),
+                            WorkCodes = new ObservableCollection<WorkCodeItem>(task.WorkCodes),
+                            CompanyName = task.CompanyName,
+                            Description = task.Caption,
+                            PlannedBookedTimes = string.Format("(tot: {0:0.00} - {1:0.00})", task.TotalHoursPlanned, task.TotalHoursBooked)
                         });
                     }
                     // Keys must be non-empty, since the first character is read to capitalise it.

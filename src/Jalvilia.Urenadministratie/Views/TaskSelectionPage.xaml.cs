@@ -36,9 +36,9 @@ namespace Jalvilia.Urenadministratie.Views {
       if (ea != null) {
         DisplayMessageEventArgs eventArgs = ea as DisplayMessageEventArgs;
 
-        string @as = eventArgs.DisplayMessage;
+        string message = eventArgs.DisplayMessage;
 
-        await DisplayAlert("Taken ophalen mislukt", @as, "OK");
+        await DisplayAlert("Taken ophalen mislukt", message, "OK");
 
         if (eventArgs.LoginFailed) {
           (Application.Current as HoursRegistrationApp).OnLogoutCommandClicked();
