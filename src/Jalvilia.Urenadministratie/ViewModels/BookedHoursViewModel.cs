@@ -222,24 +222,24 @@ namespace Jalvilia.Urenadministratie.ViewModels
             BaseResult result = null;
 
             Dictionary<int, BaseResult> response = await manager.GetBookedHours(EnteredFromDate, EnteredUntilDate);
-            // The entry under key 20 is read as BookedHours; the entry under key 10, when present,
-            // is read as AppSettings.
-            if (response[20].Failed)
+            // The booked hours entry is read as BookedHours; the settings entry, when present, is
+            // read as AppSettings.
+            if (response[HoursRegistrationManager.BookedHoursResultId].Failed)
             {
-                result = response[20];
+                result = response[HoursRegistrationManager.BookedHoursResultId];
             }
             else
             {
-                BookedHours bookedHours = response[20] as BookedHours;
+                BookedHours bookedHours = response[HoursRegistrationManager.BookedHoursResultId] as BookedHours;
 
                 Dictionary<DayOfWeek, double> expectedWorkhours = null;
                 // The variant with expected hours applies only when settings carry
                 // WorkhoursPerDay. In the short form string.Format ignores the unused second
                 // argument.
                 string dailyTotalMsg = "Dagtotaal: {0:0.00} uur";
-                if (response.ContainsKey(10))
+                if (response.ContainsKey(HoursRegistrationManager.AppSettingsResultId))
                 {
-                    AppSettings settings = response[10] as AppSettings;
+                    AppSettings settings = response[HoursRegistrationManager.AppSettingsResultId] as AppSettings;
                     if (settings.WorkhoursPerDay != null)
                     {
                         expectedWorkhours = settings.WorkhoursPerDay;
@@ -250,7 +250,6 @@ namespace Jalvilia.Urenadministratie.ViewModels
 
 
                 ObservableCollection<BookedHoursViewModelGroup> ocBhvmGroups = new ObservableCollection<BookedHoursViewModelGroup>();
-                int amount = 0;
 
                 foreach (KeyValuePair<DateTime, List<BookedHoursItem>> day in bookedHours.BookedHoursPerDay)
                 {
@@ -258,7 +257,6 @@ namespace Jalvilia.Urenadministratie.ViewModels
                     // before the weekday lookup.
                     DateTime bookedDate = day.Key.ToLocalTime();
                     List<BookedHoursItem> dailyBookedHoursItems = day.Value;
-                    amount += dailyBookedHoursItems.Count;
 
                     BookedHoursViewModelGroup viewModelGroup = CreateViewModelGroup();
 
