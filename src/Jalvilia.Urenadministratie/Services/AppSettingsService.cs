@@ -15,8 +15,7 @@ namespace Jalvilia.Urenadministratie.Services
         }
         public override async Task<BaseResult> DoRequest(BaseUrlParams urlParams)
         {
-            var result = await this.DoRequest<JsonSettingsResultWrapper>(urlParams);
-            return result;
+            return await this.DoRequest<JsonSettingsResultWrapper>(urlParams);
         }
         protected override BaseResult GetParsedResult(JsonResultWrapper jsonResponse)
         {
@@ -30,7 +29,7 @@ namespace Jalvilia.Urenadministratie.Services
             hoursPerDayDictionary.Add(DayOfWeek.Thursday, userSettings.HoursThursday);
             hoursPerDayDictionary.Add(DayOfWeek.Friday, userSettings.HoursFriday);
             hoursPerDayDictionary.Add(DayOfWeek.Saturday, userSettings.HoursSaturday);
-            var result = new AppSettings
+            return new AppSettings
             {
                 CanEnterHours = userSettings.CanEnterHours,
                 WorkdayStartTime = BaseService.ConvertJsonDate2DateTime(userSettings.WorkdayStartTime),
@@ -42,7 +41,6 @@ namespace Jalvilia.Urenadministratie.Services
                 IsDescriptionCompulsory = settingsResult.Data.GlobalSettings.IsDescriptionCompulsory,
                 ShowProjectsFinder = settingsResult.Data.GlobalSettings.ShowProjectsFinder
             };
-            return result;
         }
     }
 }

@@ -130,8 +130,7 @@ namespace Jalvilia.Urenadministratie.Services
         }
         public virtual async Task<BaseResult> DoRequest(BaseUrlParams urlParams)
         {
-            var baseResult = await this.DoRequest<JsonResultWrapper>(urlParams);
-            return baseResult;
+            return await this.DoRequest<JsonResultWrapper>(urlParams);
         }
         protected virtual Dictionary<string, string> GetIntegerUrlParams(BaseUrlParams urlParams)
         {

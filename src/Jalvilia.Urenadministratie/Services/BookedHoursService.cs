@@ -18,8 +18,7 @@ namespace Jalvilia.Urenadministratie.Services
         }
         public override async Task<BaseResult> DoRequest(BaseUrlParams urlParams)
         {
-            var result = await this.DoRequest<JsonBookedHoursResultWrapper>(urlParams);
-            return result;
+            return await this.DoRequest<JsonBookedHoursResultWrapper>(urlParams);
         }
         protected override Dictionary<string, string> GetTextualUrlParams(BaseUrlParams urlParams)
         {
@@ -58,8 +57,7 @@ namespace Jalvilia.Urenadministratie.Services
                     bookedHoursPerDay.Add(dayDate, newDayBookedHoursCollection);
                 }
             }
-            var result = new BookedHours { BookedHoursPerDay = bookedHoursPerDay };
-            return result;
+            return new BookedHours { BookedHoursPerDay = bookedHoursPerDay };
         }
     }
 }

@@ -14,8 +14,7 @@ namespace Jalvilia.Urenadministratie.Services
         }
         public override async Task<BaseResult> DoRequest(BaseUrlParams urlParams)
         {
-            var result = await this.DoRequest<JsonLoginResultWrapper>(urlParams);
-            return result;
+            return await this.DoRequest<JsonLoginResultWrapper>(urlParams);
         }
         protected override Dictionary<string, string> GetTextualUrlParams(BaseUrlParams urlParams)
         {
@@ -27,13 +26,11 @@ namespace Jalvilia.Urenadministratie.Services
         protected override BaseResult GetParsedResult(JsonResultWrapper jsonResponse)
         {
             var loginResult = jsonResponse as JsonLoginResultWrapper;
-            var employeeGuid = loginResult.Data.EmployeeGuid;
-            var result = new UserCredentials
+            return new UserCredentials
             {
                 ServerVersion = loginResult.Data.Version,
-                UserGuid = employeeGuid
+                UserGuid = loginResult.Data.EmployeeGuid
             };
-            return result;
         }
     }
 }

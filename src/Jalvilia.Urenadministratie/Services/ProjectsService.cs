@@ -21,8 +21,7 @@ namespace Jalvilia.Urenadministratie.Services
         {
             var serviceParams = urlParams as ProjectsUrlParams;
             this.diversProjectLabel = serviceParams.IsDivers ? serviceParams.ProjectTypeLabel : null;
-            var result = await this.DoRequest<JsonProjectsResultWrapper>(urlParams);
-            return result;
+            return await this.DoRequest<JsonProjectsResultWrapper>(urlParams);
         }
         protected override Dictionary<string, string> GetTextualUrlParams(BaseUrlParams urlParams)
         {
@@ -65,8 +64,7 @@ namespace Jalvilia.Urenadministratie.Services
                     projectsPerCompanyOrType.Add(projectKey, newCompanyProjects);
                 }
             }
-            var result = new UserProjects { ProjectsPerCompanyOrType = projectsPerCompanyOrType };
-            return result;
+            return new UserProjects { ProjectsPerCompanyOrType = projectsPerCompanyOrType };
         }
     }
 }

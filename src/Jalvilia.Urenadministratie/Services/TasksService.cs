@@ -19,8 +19,7 @@ namespace Jalvilia.Urenadministratie.Services
         }
         public override async Task<BaseResult> DoRequest(BaseUrlParams urlParams)
         {
-            var result = await this.DoRequest<JsonTasksResultWrapper>(urlParams);
-            return result;
+            return await this.DoRequest<JsonTasksResultWrapper>(urlParams);
         }
         protected override Dictionary<string, string> GetTextualUrlParams(BaseUrlParams urlParams)
         {
@@ -59,8 +58,7 @@ namespace Jalvilia.Urenadministratie.Services
                     tasksPerProject.Add(taskData.ProjectType, newTasksCollection);
                 }
             }
-            var result = new UserTasks { TasksPerProject = tasksPerProject };
-            return result;
+            return new UserTasks { TasksPerProject = tasksPerProject };
         }
     }
 }
